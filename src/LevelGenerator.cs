@@ -19,10 +19,13 @@ public class LevelGenerator : MonoBehaviour
     
     private void OnValidate()
     {
-        // Only turns green; once green it stays green even if a reference is removed later.
         if (player && obstaclePrefabs.Length > 0 && container && spawnWideness > 0 && spawnRate > 0)
         {
             references = Color.green;
+        }
+        else
+        {
+            references = Color.red;
         }
     }
 

@@ -7,7 +7,7 @@ public class Movement : MonoBehaviour
 {
     [Header("Controls")]
     [SerializeField] private KeyCode left = KeyCode.A;
-    [SerializeField] private KeyCode right = KeyCode.S;
+    [SerializeField] private KeyCode right = KeyCode.D;
 
     [Header("Configuration")] 
     [SerializeField] private float speed = 1;
@@ -71,8 +71,6 @@ public class Movement : MonoBehaviour
             rightLength = Mathf.Min(rightLength + turnRate * player.TurnRate * delta, maxRightLength);
         }
 
-        // KeyCode.S is also the default right key, so turning right with that default slows as
-        // well.
         isSlowed = Input.GetKey(KeyCode.S); // Slow
     }
 
