@@ -54,9 +54,9 @@ public class Movement : MonoBehaviour
         
         PollInput(Time.deltaTime);
         UpdateDirection();
-        // The step is not scaled by deltaTime, so the distance travelled per second follows the
-        // frame rate.
-        transform.position += (isSlowed ? slowEffect : 1) * speed * player.Speed * Direction;
+        // speed is the step of a frame at 60 frames a second; scaling by deltaTime keeps the distance
+        // travelled per second the same at any frame rate.
+        transform.position += (isSlowed ? slowEffect : 1) * speed * player.Speed * 60 * Time.deltaTime * Direction;
     }
 
     void PollInput(float delta)

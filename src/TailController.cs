@@ -54,12 +54,13 @@ public class TailController : MonoBehaviour
             return;
         }
         
-        // Only drops the reference; the part's GameObject stays in the scene.
+        Destroy(currentParts[^1].gameObject);
         currentParts.RemoveAt(currentParts.Count - 1);
     }
 
     public void RemoveAllParts()
     {
+        currentParts.ForEach(part => Destroy(part.gameObject));
         currentParts.Clear();
     }
 

@@ -100,6 +100,9 @@ public class JobTests
         Vector3 left = Step("A");
         Assert.Equal(-left.z, left.x, 3);
         Assert.Equal(0.125, Vector3.Distance(new Vector3(), Step("S")), 3);
+        Vector3 before = Player.position;
+        Host.Frame(1 / 30f); // twice as far in a frame twice as long
+        Assert.Equal(0.5, Vector3.Distance(before, Player.position), 3);
     }
 
     [Fact]
@@ -124,7 +127,7 @@ public class JobTests
         Place(rock, Player.position);
         Program.Run("hold - 3");
         Assert.Equal(3, Find<Player>().Health);
-        Assert.Equal(3, Parts.Count);
+        Assert.Equal((3, 3), (Parts.Count, Children("Tail(Clone)").Length));
 
         Find<Player>().Health = 0;
         Place(rock, Player.position);

@@ -41,6 +41,9 @@ public class Object
 
     public static T FindObjectOfType<T>() where T : Component =>
         Host.objects.Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+
+    public static T[] FindObjectsOfType<T>() where T : Component =>
+        Host.objects.Select(g => g.GetComponent<T>()).Where(c => c != null).ToArray();
 }
 
 public class GameObject : Object
