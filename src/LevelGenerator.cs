@@ -11,7 +11,7 @@ public class LevelGenerator : MonoBehaviour
     public Vector3 offsetFromPlayer;
     public float spawnWideness;
     public float spawnRate;
-    private int nextinishLineindex = 1;
+    private int nextFinishLineIndex = 1;
     private float initFinishLineDistance;
     public float finishLineDistance;
 
@@ -87,7 +87,7 @@ public class LevelGenerator : MonoBehaviour
     {
         Vector3 pos = player.transform.position + offsetFromPlayer;
         Instantiate(FinishLinePrefab, pos, FinishLinePrefab.rotation, container);
-        nextinishLineindex++;
+        nextFinishLineIndex++;
         // Gates spread out by 10% each time, e.g. 50 becomes 55 and then 60.5; because the index
         // also grows, the gate positions jump further apart.
         finishLineDistance *= 1.1f;
@@ -99,7 +99,7 @@ public class LevelGenerator : MonoBehaviour
         // before this call.
         playerLastPosition = player.transform.position;
         initPosition = player.transform.position;
-        nextinishLineindex = 1;
+        nextFinishLineIndex = 1;
         finishLineDistance = initFinishLineDistance;
 
         // Destroy is deferred to the end of the frame, so childCount and the indices stay stable
@@ -113,6 +113,6 @@ public class LevelGenerator : MonoBehaviour
     private float GetNextFinishLineZ()
     {
         // Gate n sits n times the current spacing past the start.
-        return initPosition.z + (finishLineDistance * nextinishLineindex);
+        return initPosition.z + (finishLineDistance * nextFinishLineIndex);
     }
 }
