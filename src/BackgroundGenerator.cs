@@ -57,8 +57,8 @@ public class BackgroundGenerator : MonoBehaviour
         Color color = Color.Lerp(colorFrom, colorTo, UnityEngine.Random.value);
 
         // The int overload of Random.Range excludes its upper bound, so index stays within
-        // 0..Length-1; Ceil leaves a whole number unchanged.
-        int index = (int)Mathf.Ceil(UnityEngine.Random.Range(0, prefabs.Length));
+        // 0..Length-1.
+        int index = UnityEngine.Random.Range(0, prefabs.Length);
         Transform prefab = prefabs[index];
         
         Spawn(prefab, position, color);

@@ -124,7 +124,6 @@ public struct Color
 
 public static class Mathf
 {
-    public static float Ceil(float f) => (float)Math.Ceiling(f);
     public static int Min(int a, int b) => Math.Min(a, b);
     public static float Min(float a, float b) => Math.Min(a, b);
     public static int Max(int a, int b) => Math.Max(a, b);
