@@ -23,7 +23,7 @@ public class GateTimer : MonoBehaviour
         // Restart is called on every frame while time stays at zero, until Reset refills it.
         if (time == 0)
         {
-            player.GetComponent<Player>().Restart();
+            player.Restart();
         }
     }
 
